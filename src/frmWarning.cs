@@ -114,15 +114,16 @@ namespace WatchIECSharp
 
     protected void okButton_Click(object sender, System.EventArgs e)
     {
-      // Setting Visible to false ends ShowDialog in the caller, which then reads Tag.
+      // Setting DialogResult ends ShowDialog in the caller, which then reads Tag. Hiding the form
+      // alone leaves the other windows disabled under Mono.
       this.Tag = 0;
-      this.Visible = false;
+      this.DialogResult = DialogResult.OK;
     }
 
     protected void noButton_Click(object sender, System.EventArgs e)
     {
       this.Tag = 1;
-      this.Visible = false;
+      this.DialogResult = DialogResult.OK;
     }
 
     protected void banButton_Click(object sender, System.EventArgs e)
@@ -132,7 +133,7 @@ namespace WatchIECSharp
       frmBanned frmB = new frmBanned();
       frmB.ShowDialog();
       this.Tag = 2;
-      this.Visible = false;
+      this.DialogResult = DialogResult.OK;
     }
 
     protected void okButton_AttachHandlers() 

@@ -228,5 +228,29 @@ namespace WatchIECSharp
     {
       this.launchButton.Click -= new System.EventHandler( this.launchButton_Click );
     }
+
+    protected void IE_AttachHandlers() 
+    {
+      IE.NewWindow2 += new DWebBrowserEvents2_NewWindow2EventHandler( this.IE_NewWindow2 );
+      IE.OnQuit += new DWebBrowserEvents2_OnQuitEventHandler( this.IE_OnQuit );
+    }
+
+    protected void IE_DetachHandlers() 
+    {
+      IE.NewWindow2 -= new DWebBrowserEvents2_NewWindow2EventHandler( this.IE_NewWindow2 );
+      IE.OnQuit -= new DWebBrowserEvents2_OnQuitEventHandler( this.IE_OnQuit );
+    }
+
+    protected void IEx_AttachHandlers() 
+    {
+      IEx.NavigateComplete2 += new DWebBrowserEvents2_NavigateComplete2EventHandler( this.IEx_NavigateComplete2 );
+      IEx.OnQuit += new DWebBrowserEvents2_OnQuitEventHandler( this.IEx_OnQuit );
+    }
+
+    protected void IEx_DetachHandlers() 
+    {
+      IEx.NavigateComplete2 -= new DWebBrowserEvents2_NavigateComplete2EventHandler( this.IEx_NavigateComplete2 );
+      IEx.OnQuit -= new DWebBrowserEvents2_OnQuitEventHandler( this.IEx_OnQuit );
+    }
   }
 }
