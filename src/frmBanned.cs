@@ -169,12 +169,11 @@ namespace WatchIECSharp
 
     protected void okButton_Click(object sender, System.EventArgs e)
     {
-      // Adds Utilities.CurPopup, not the text in edtBan. The list check keeps the same host from
-      // being added twice.
-      if (!lstBanned.Items.Contains(Utilities.CurPopup))
+      // Adds the text in edtBan. The list check keeps the same host from being added twice.
+      if (!lstBanned.Items.Contains(edtBan.Text))
       {
-        Utilities.AppendBan(Utilities.CurPopup);
-        lstBanned.Items.Add(Utilities.CurPopup);
+        Utilities.AppendBan(edtBan.Text);
+        lstBanned.Items.Add(edtBan.Text);
         // The ban is already saved, so Cancel has nothing left to undo.
         cancelButton.Text = "Close";
       }
@@ -196,18 +195,19 @@ namespace WatchIECSharp
         lstBanned.ClearSelected();
       }
       // The selection is cleared, so Remove is disabled until the list is entered again.
-      lstBanned_Leave(sender, e);
+      this.removeButton.Enabled = false;
     }
 
     protected void lstBanned_Enter(object sender, System.EventArgs e)
     {
-      // Remove is usable only while the list has focus.
+      // Remove is usable while the list has focus.
       this.removeButton.Enabled = true;
     }
 
     protected void lstBanned_Leave(object sender, System.EventArgs e)
     {
-      this.removeButton.Enabled = false;
+      // A click on Remove moves the focus to it before its Click arrives, so it stays enabled then.
+      this.removeButton.Enabled = this.ActiveControl == this.removeButton;
     }
 
     // Event Handling Routines
