@@ -127,11 +127,19 @@ namespace WatchIE.Tests
       foreach (string dir in Directory.GetDirectories("/proc"))
       {
         int pid;
-        if (!int.TryParse(Path.GetFileName(dir), out pid) || pid == self) continue;
+        if (!int.TryParse(Path.GetFileName(dir), out pid)) continue;
+        string stat;
         string[] cmd;
-        try { cmd = File.ReadAllText(dir + "/cmdline").Split('\0'); } catch (IOException) { continue; }
+        try
+        {
+          stat = File.ReadAllText(dir + "/stat");
+          cmd = File.ReadAllText(dir + "/cmdline").Split('\0');
+        }
+        catch (IOException) { continue; }
+        // Only this test process's own children: "pid (name) state ppid ...".
+        bool child = stat.Substring(stat.LastIndexOf(')') + 2).Split(' ')[1] == self.ToString();
         int at = Array.IndexOf(cmd, Application.ExecutablePath);
-        if (at < 0 || at + 1 >= cmd.Length || !killed.Add(pid)) continue;
+        if (!child || at < 0 || at + 1 >= cmd.Length || !killed.Add(pid)) continue;
         try { Process.GetProcessById(pid).Kill(); } catch (Exception) { }
         Started.Add(cmd[at + 1]);
       }
