@@ -123,7 +123,7 @@ namespace WatchIECSharp
     protected void noButton_Click(object sender, System.EventArgs e)
     {
       this.Tag = 1;
-      this.DialogResult = DialogResult.OK;
+      this.DialogResult = DialogResult.No;
     }
 
     protected void banButton_Click(object sender, System.EventArgs e)
@@ -133,7 +133,7 @@ namespace WatchIECSharp
       frmBanned frmB = new frmBanned();
       frmB.ShowDialog();
       this.Tag = 2;
-      this.DialogResult = DialogResult.OK;
+      this.DialogResult = DialogResult.Retry;
     }
 
     protected void okButton_AttachHandlers() 
