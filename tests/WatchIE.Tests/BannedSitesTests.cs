@@ -9,8 +9,6 @@ namespace WatchIE.Tests
 {
   public class BannedSitesTests : Scenario
   {
-    const string Popup = "http://ads.example.com/pop.html";
-
     static string[] Listed(frmBanned banned)
     {
       return Find<ListBox>(banned, "lstBanned").Items.Cast<string>().ToArray();

@@ -27,6 +27,7 @@ namespace WatchIE.Tests
   {
     /// <summary>Mono's forms stay bound to the thread that made the first window, so every run uses it.</summary>
     private static readonly BlockingCollection<Action> uiThread = StartUiThread();
+    protected const string Popup = "http://ads.example.com/pop.html";
     private readonly string[] foundBans;
     private readonly HashSet<int> killed = new HashSet<int>();
     /// <summary>The arguments of each new WatchIE process the run started; each one is ended.</summary>

@@ -9,8 +9,6 @@ namespace WatchIE.Tests
 {
   public class WatchIETests : Scenario
   {
-    const string Popup = "http://ads.example.com/pop.html";
-
     [Fact]
     public void StartOpensHomePageReadsBansAndEndsWithTheBrowser()
     {
