@@ -28,8 +28,10 @@ namespace WatchIECSharp
       String strHost = "";
 
       if (strURL.ToLower().StartsWith("http://")) {
+        // A URL that ends with its host gets the '/' after it
+        if (strURL.IndexOf("/", 7) < 0) strURL += "/";
         // Looking for a '/' directly after the host name
-        if (strURL.Substring(8,1).CompareTo("/") == 0) {
+        if (strURL.Substring(7,1).CompareTo("/") == 0) {
           // No Host Name
           strHost = strURL.Substring(8);
           strResource = "/";

@@ -132,6 +132,7 @@ namespace WatchIECSharp
       // change made there.
       frmBanned frmB = new frmBanned();
       frmB.ShowDialog();
+      frmB.Dispose();
       this.Tag = 2;
       this.DialogResult = DialogResult.Retry;
     }

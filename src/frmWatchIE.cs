@@ -192,6 +192,7 @@ namespace WatchIECSharp
         frmW.ShowDialog();
         // Get the response from the pop-up warning box
         int ans = (int) frmW.Tag;
+        frmW.Dispose();
         if (ans==0)
           allowPopup = false;
         else if (ans==1)

@@ -10,6 +10,7 @@ namespace WatchIE.Tests
     {
       Assert.Equal("ads.example.com", Utilities.ParseURL("http://ads.example.com:8080/pop.html"));
       Assert.Equal("ads.example.com", Utilities.ParseURL("HTTP://ads.example.com/"));
+      Assert.Equal("ads.example.com", Utilities.ParseURL("http://ads.example.com"));
     }
 
     [Fact]
