@@ -168,16 +168,16 @@ namespace WatchIECSharp
 
     protected void IEx_NavigateComplete2(object pDisp, ref object URL)
     {
-      bool allowPopup = false;
+      bool blockPopup = false;
       // Hidden until the user has decided about the pop-up.
       IEx.Visible = false;
-      // Get the URL used in the possible Popup
-      string strURL = Utilities.ParseURL(String.Concat("", URL));
+      // Get the host of the URL used in the possible Popup
+      string strHost = Utilities.ParseURL(String.Concat("", URL));
       // frmBanned reads this host to fill its Ban box.
-      Utilities.CurPopup = strURL;
+      Utilities.CurPopup = strHost;
       // Check the Banned List
-      if (Utilities.IsBanned(strURL))
-        allowPopup = true;
+      if (Utilities.IsBanned(strHost))
+        blockPopup = true;
       else
       {
         // Confirm that the Popup should be allowed
@@ -185,7 +185,7 @@ namespace WatchIECSharp
         // Shows the full URL, while bans are matched on the host only.
         frmW.setText(IE.LocationURL + " is trying to open a new browser window for \n" + URL + ".");
         // -1 stays when the dialog is closed without a button; that value matches no branch below,
-        // so allowPopup stays false.
+        // so blockPopup stays false.
         frmW.Tag = -1;
         // Bring this window to the foreground
         object res = Utilities.SetForegroundWindow(this.Handle.ToInt32());
@@ -194,19 +194,19 @@ namespace WatchIECSharp
         int ans = (int) frmW.Tag;
         frmW.Dispose();
         if (ans==0)
-          allowPopup = false;
+          blockPopup = false;
         else if (ans==1)
-          allowPopup = true;
+          blockPopup = true;
         else if (ans==2)
         {
           // The ban list may have changed in frmBanned, so it is checked again.
-          if (Utilities.IsBanned(strURL)) allowPopup = true;
-          else allowPopup = false;
+          if (Utilities.IsBanned(strHost)) blockPopup = true;
+          else blockPopup = false;
         }
       }
       // If we are ok with a popup then start a new
       // instance of ourselves and send it the URL
-      if (!allowPopup) System.Diagnostics.Process.Start(Application.ExecutablePath, "\"" + String.Concat("", URL).Replace("\"", "%22") + "\"");
+      if (!blockPopup) System.Diagnostics.Process.Start(Application.ExecutablePath, "\"" + String.Concat("", URL).Replace("\"", "%22") + "\"");
       // Close the window because we don't need it anymore
       IEx.Quit();
       // The pop-up window is always closed here; only a new process shows the page.
