@@ -115,14 +115,14 @@ namespace WatchIECSharp
       IE = new InternetExplorerClass();
       IE_AttachHandlers();
       // Empty placeholders for Navigate's optional by-ref COM arguments.
-      object oHome = new object();
-      object oSearch = new object();
-      object oFavorites = new object();
-      object oHistory = new object();
+      object oFlags = new object();
+      object oTargetFrameName = new object();
+      object oPostData = new object();
+      object oHeaders = new object();
       // Open the Site if one was passed in
       if (Utilities.SitePassed == true)
       {
-        IE.Navigate(Utilities.OpenSite, ref oHome, ref oSearch, ref oFavorites, ref oHistory);
+        IE.Navigate(Utilities.OpenSite, ref oFlags, ref oTargetFrameName, ref oPostData, ref oHeaders);
         // Cleared so a later launch does not reopen the same site.
         Utilities.SitePassed = false;
       }
