@@ -57,14 +57,11 @@ namespace WatchIECSharp
 
     public static Boolean IsBanned(String Site_URL)
     {
-      Boolean result = false;
       // Exact match that is case-sensitive and has no wildcard.
       foreach (String banSite in BanSites)
-        if (banSite.Equals(Site_URL)) {
-          result = true;
-          return result;
-        }
-      return result;
+        if (banSite.Equals(Site_URL))
+          return true;
+      return false;
     }
 
     public static void ReadBans()

@@ -133,7 +133,7 @@ namespace WatchIECSharp
       // Make the Browser Visible
       IE.Visible = true;
       // Brings the browser in front of this hidden form.
-      object res = Utilities.SetForegroundWindow(IE.HWND);
+      Utilities.SetForegroundWindow(IE.HWND);
       // Read the Banned List
       Utilities.ReadBans();
     }
@@ -188,7 +188,7 @@ namespace WatchIECSharp
         // so blockPopup stays false.
         frmW.Tag = -1;
         // Bring this window to the foreground
-        object res = Utilities.SetForegroundWindow(this.Handle.ToInt32());
+        Utilities.SetForegroundWindow(this.Handle.ToInt32());
         frmW.ShowDialog();
         // Get the response from the pop-up warning box
         int ans = (int) frmW.Tag;
